@@ -83,9 +83,7 @@ namespace Galdalin.KnowledgeCoach.EngagementData
                 IDREData data = null;
 
                 #region "Bidder Name"
-                // A null Name is not equal to string.Empty, so it passes this check and is stored
-                // as null.
-                if (binderDataStore.Name != string.Empty)
+                if (!string.IsNullOrEmpty(binderDataStore.Name))
                 {
                     data = this.GetData(binderDataStore.ID, "bindername");
                     // Only an existing but empty value is filled, so binder data already loaded
@@ -97,7 +95,7 @@ namespace Galdalin.KnowledgeCoach.EngagementData
 
 
                 #region "Bidder Path"
-                if (binderDataStore.Path != string.Empty)
+                if (!string.IsNullOrEmpty(binderDataStore.Path))
                 {
                     data = this.GetData(binderDataStore.ID, "binderpath");
                     // A trailing backslash is guaranteed so callers can append file names
@@ -215,9 +213,7 @@ namespace Galdalin.KnowledgeCoach.EngagementData
                         }
                         else
                         {
-                            // Here the key is upper-cased but not trimmed, unlike every other
-                            // path, so a key with surrounding spaces will not match a stored one.
-                            key = strData.ToUpper();
+                            key = strData.Trim().ToUpper();
                             if (m_engagementData.TryGetValue(key, out dreValue))
                                 return dreValue;
                         }
