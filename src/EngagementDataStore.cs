@@ -57,10 +57,10 @@ namespace Galdalin.KnowledgeCoach.EngagementData
                     foreach (var dataItem in dataItems)
                     {
                         // Binder entries are keyed as "<binderID>_<name>", which matches the
-                        // binder-scoped lookups in GetData and GetEngagementData. Only direct
-                        // "data" children are read, unlike the Descendants search for engagement
-                        // XML.
-                        strName = binderID + "_" + dataItem.GetAttribute("name");
+                        // binder-scoped lookups in GetData and GetEngagementData; the name is
+                        // trimmed as they trim it. Only direct "data" children are read, unlike
+                        // the Descendants search for engagement XML.
+                        strName = binderID + "_" + dataItem.GetAttribute("name").Trim();
                         strValue = dataItem.GetAttribute("value");
                         SetEngagementData(strName, strValue);
                         GaldalinTrace.WriteLine("Setting Binder Information : Key:" + strName + " Value:" + strValue);

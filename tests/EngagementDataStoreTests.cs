@@ -72,10 +72,11 @@ namespace Galdalin.KnowledgeCoach.EngagementData.Tests
             var store = new EngagementDataStore();
             store.SetEngagementData("<e><data name='displaynainitial' value='false'/></e>");
 
-            store.SetBinderData("B1", "<b><data name='DisplayNAInitial' value='true'/><x><data name='binderpath' value='P'/></x></b>");
+            store.SetBinderData("B1", "<b><data name='DisplayNAInitial' value='true'/><data name=' FileRoomGuid ' value='G1'/><x><data name='binderpath' value='P'/></x></b>");
 
             Assert.True(store.GetDisplayNAInitial("B1"));
             Assert.False(store.GetDisplayNAInitial("B2"));
+            Assert.Equal("G1", store.GetLFRGuid("B1"));
             Assert.Equal(string.Empty, store.GetBinderPath("B1"));
         }
 
