@@ -82,7 +82,7 @@ namespace Galdalin.KnowledgeCoach.EngagementData
 
                 IDREData data = null;
 
-                #region "Bidder Name"
+                #region "Binder Name"
                 if (!string.IsNullOrEmpty(binderDataStore.Name))
                 {
                     data = this.GetData(binderDataStore.ID, "bindername");
@@ -94,7 +94,7 @@ namespace Galdalin.KnowledgeCoach.EngagementData
                 #endregion
 
 
-                #region "Bidder Path"
+                #region "Binder Path"
                 if (!string.IsNullOrEmpty(binderDataStore.Path))
                 {
                     data = this.GetData(binderDataStore.ID, "binderpath");
